@@ -21,7 +21,7 @@ namespace AppServer
         public static void Main(string[] args)
         {
             ServiceHost host = Start(int.Parse(args[0]));
-            Console.WriteLine("Stand-in application server listening on net.tcp://127.0.0.1:" + args[0] + "/IKNmGrutuWCF; Enter ends it.");
+            Console.WriteLine("Stand-in application server listening on " + host.Description.Endpoints[0].Address + "; Enter ends it.");
             Console.ReadLine();
             host.Close();
         }
