@@ -356,8 +356,8 @@ namespace KNmGrutuBD
         }
 
         /// <summary>
-        /// Stores the endpoint arguments and replaces the channel. The previous channel is not
-        /// closed here.
+        /// Stores the endpoint arguments and replaces the channel. The previous channel, often
+        /// faulted when a reconnect gets here, is aborted first so its connection is released.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
@@ -365,6 +365,9 @@ namespace KNmGrutuBD
             g_valueA = valueA;
             g_valueB = valueB;
 
+            if (com != null) {
+                ((IClientChannel)com).Abort();
+            }
             ServiceWrapper<IKNmGrutuWCF> scb = new ServiceWrapper<IKNmGrutuWCF>(valueA,valueB);
             com = scb.Channel;
         }
