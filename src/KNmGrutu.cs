@@ -43,8 +43,8 @@ namespace KNmGrutuBD
         /// <summary>
         /// Endpoint arguments from the last Set_Appserver call, reused when the channel is rebuilt.
         /// </summary>
-        string g_valueA;
-        string g_valueB;
+        string g_host;
+        string g_port;
 
         /// <summary>
         /// On a communication failure or timeout the channel is rebuilt, the login is repeated and
@@ -343,7 +343,7 @@ namespace KNmGrutuBD
             // The channel is rebuilt from the stored endpoint arguments, then the login is
             // repeated, because the contract requires a session and the new channel starts a new
             // one.
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             // Only a result of 1 aborts the reconnect. A login that fails for lack of connection
             // returns 0, so the retry that follows still goes ahead.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1) {
@@ -359,16 +359,16 @@ namespace KNmGrutuBD
         /// Stores the endpoint arguments and replaces the channel. The previous channel, often
         /// faulted when a reconnect gets here, is aborted first so its connection is released.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
 
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
 
             if (com != null) {
                 ((IClientChannel)com).Abort();
             }
-            ServiceWrapper<IKNmGrutuWCF> scb = new ServiceWrapper<IKNmGrutuWCF>(valueA,valueB);
+            ServiceWrapper<IKNmGrutuWCF> scb = new ServiceWrapper<IKNmGrutuWCF>(host,port);
             com = scb.Channel;
         }
 
