@@ -30,7 +30,7 @@ namespace KNmGrutuBD
         /// Appended to the exception type name when a timeout or communication failure is reported
         /// to the client instead of being retried.
         /// </summary>
-        string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        string InactivityMessage = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         /// <summary>
         /// Last login input, kept so InicializaServer can repeat the login after a reconnect; null
@@ -181,7 +181,7 @@ namespace KNmGrutuBD
             }
             catch (TimeoutException tex)
             {
-                throw new COMException(tex.GetType().FullName + Message);
+                throw new COMException(tex.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -206,7 +206,7 @@ namespace KNmGrutuBD
             }
             catch (TimeoutException tex)
             {
-                throw new COMException(tex.GetType().FullName + Message);
+                throw new COMException(tex.GetType().FullName + InactivityMessage);
             }
 
             catch (Exception ex)
@@ -232,7 +232,7 @@ namespace KNmGrutuBD
             }
             catch (TimeoutException tex)
             {
-                throw new COMException(tex.GetType().FullName + Message);
+                throw new COMException(tex.GetType().FullName + InactivityMessage);
             }
 
             catch (Exception ex)
@@ -258,7 +258,7 @@ namespace KNmGrutuBD
             }
             catch (TimeoutException tex)
             {
-                throw new COMException(tex.GetType().FullName + Message);
+                throw new COMException(tex.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -286,7 +286,7 @@ namespace KNmGrutuBD
             }
             catch (TimeoutException tex)
             {
-                throw new COMException(tex.GetType().FullName + Message);
+                throw new COMException(tex.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -424,11 +424,11 @@ namespace KNmGrutuBD
             }
             catch (CommunicationException cex)
             {
-                throw new COMException(cex.GetType().FullName+Message);
+                throw new COMException(cex.GetType().FullName+InactivityMessage);
             }
             catch (TimeoutException tex)
             {
-                throw new COMException(tex.GetType().FullName+Message);
+                throw new COMException(tex.GetType().FullName+InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -452,11 +452,11 @@ namespace KNmGrutuBD
             }
             catch (CommunicationException cex)
             {
-                throw new COMException(cex.GetType().FullName + "  " + Message);
+                throw new COMException(cex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException tex)
             {
-                throw new COMException(tex.GetType().FullName + "  " + Message);
+                throw new COMException(tex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -476,11 +476,11 @@ namespace KNmGrutuBD
             }
             catch (CommunicationException cex)
             {
-                throw new COMException(cex.GetType().FullName + "  " + Message);
+                throw new COMException(cex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException tex)
             {
-                throw new COMException(tex.GetType().FullName + "  " + Message);
+                throw new COMException(tex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -506,11 +506,11 @@ namespace KNmGrutuBD
             }
             catch (CommunicationException cex)
             {
-                throw new COMException(cex.GetType().FullName+"  "+Message);
+                throw new COMException(cex.GetType().FullName+"  "+InactivityMessage);
             }
             catch (TimeoutException tex)
             {
-                throw new COMException(tex.GetType().FullName+"  "+Message);
+                throw new COMException(tex.GetType().FullName+"  "+InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -532,11 +532,11 @@ namespace KNmGrutuBD
             }
             catch (CommunicationException cex)
             {
-                throw new COMException(cex.GetType().FullName+"  "+Message);
+                throw new COMException(cex.GetType().FullName+"  "+InactivityMessage);
             }
             catch (TimeoutException tex)
             {
-                throw new COMException(tex.GetType().FullName + "  " + Message);
+                throw new COMException(tex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -557,11 +557,11 @@ namespace KNmGrutuBD
             }
             catch (CommunicationException cex)
             {
-                throw new COMException(cex.GetType().FullName + "  " + Message);
+                throw new COMException(cex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (TimeoutException tex)
             {
-                throw new COMException(tex.GetType().FullName + "  " + Message);
+                throw new COMException(tex.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
