@@ -56,7 +56,7 @@ namespace KNmGrutuBD
 
             try
             {
-                tempObj = (object)com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                tempObj = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 // A null result reaches the COM client as DBNull rather than as an empty
                 // reference.
                 if (tempObj == null) {
@@ -73,7 +73,7 @@ namespace KNmGrutuBD
                 // The retry runs inside the catch block, so an exception from InicializaServer or
                 // the second call goes straight to the caller, not to the handlers below.
                 InicializaServer();
-                tempObj = (object)com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                tempObj = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 if (tempObj == null) {
                     return DBNull.Value;
                 }
@@ -82,7 +82,7 @@ namespace KNmGrutuBD
             catch (TimeoutException tex)
             {
                 InicializaServer();
-                tempObj = (object)com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                tempObj = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 if (tempObj == null) {
                     return DBNull.Value;
                 }
@@ -110,7 +110,7 @@ namespace KNmGrutuBD
             }
 
             object[] tempParams;
-            if (Params is object[] && !(Params is DBNull)) {
+            if (Params is object[]) {
                 tempParams = (object[])Params;
             }
             else {
@@ -307,7 +307,7 @@ namespace KNmGrutuBD
                 g_data_in = p_data_in;
                 object[] tempParams = (object[])p_data_in;
                 int r = com.ProgramLogin(tempParams, out tempResult, out p_txtError);
-                p_data_out = (object)tempResult;
+                p_data_out = tempResult;
                 return r;
             }
             catch (FaultException ex)
@@ -415,7 +415,7 @@ namespace KNmGrutuBD
             {
                 object[] data_out_con;
                 int r = com.Generic(tempParams, out data_out_con);
-                pDataOUT = (object)data_out_con;
+                pDataOUT = data_out_con;
                 return r;
             }
             catch (FaultException ex)
@@ -498,7 +498,7 @@ namespace KNmGrutuBD
                 object[] pDataPath = (object[])pArrPrograma;
                 object[] data_out_path;
                 com.BuscarPathProgramaArreglo(pDataPath, pStParams, pStTipUsua, pStCodUsua, out data_out_path);
-                pDataOUT = (object)data_out_path;
+                pDataOUT = data_out_path;
             }
             catch (FaultException ex)
             {
