@@ -305,8 +305,7 @@ namespace KNmGrutuBD
             try
             {
                 g_data_in = p_data_in;
-                object[] tempParams = (object[])p_data_in;
-                int r = com.ProgramLogin(tempParams, out tempResult, out p_txtError);
+                int r = com.ProgramLogin((object[])p_data_in, out tempResult, out p_txtError);
                 p_data_out = tempResult;
                 return r;
             }
@@ -368,8 +367,7 @@ namespace KNmGrutuBD
             if (com != null) {
                 ((IClientChannel)com).Abort();
             }
-            ServiceWrapper<IKNmGrutuWCF> scb = new ServiceWrapper<IKNmGrutuWCF>(host,port);
-            com = scb.Channel;
+            com = new ServiceWrapper<IKNmGrutuWCF>(host, port).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
@@ -495,9 +493,8 @@ namespace KNmGrutuBD
         {
             try
             {
-                object[] pDataPath = (object[])pArrPrograma;
                 object[] data_out_path;
-                com.BuscarPathProgramaArreglo(pDataPath, pStParams, pStTipUsua, pStCodUsua, out data_out_path);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out data_out_path);
                 pDataOUT = data_out_path;
             }
             catch (FaultException ex)
@@ -522,9 +519,7 @@ namespace KNmGrutuBD
         {
             try
             {
-                object[] pDataRMT = (object[])pDataIN;
-                int data_out_rmt = com.GenerarRMT(pDataRMT);
-                return data_out_rmt;
+                return com.GenerarRMT((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -548,8 +543,7 @@ namespace KNmGrutuBD
         {
             try
             {
-                object[] pDataEmp = (object[])pDataIN;
-                com.AsignaEmpresa(pDataEmp);
+                com.AsignaEmpresa((object[])pDataIN);
             }
             catch (FaultException ex)
             {
@@ -575,14 +569,12 @@ namespace KNmGrutuBD
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
-            object[] pDataSQL;
             object[] data_out_sql;
             int r;
 
             try
             {
-                pDataSQL = (object[])pDataIN;
-                r = com.EjecutarSQL(pDataSQL, out data_out_sql, out pStError);
+                r = com.EjecutarSQL((object[])pDataIN, out data_out_sql, out pStError);
                 pDataOUT = data_out_sql;
                 return r;
             }
@@ -593,18 +585,14 @@ namespace KNmGrutuBD
             catch (CommunicationException cex)
             {
                 InicializaServer();
-                // The cast is repeated because pDataSQL is not definitely assigned when control
-                // reaches this handler.
-                pDataSQL = (object[])pDataIN;
-                r = com.EjecutarSQL(pDataSQL, out data_out_sql, out pStError);
+                r = com.EjecutarSQL((object[])pDataIN, out data_out_sql, out pStError);
                 pDataOUT = data_out_sql;
                 return r;
             }
             catch (TimeoutException tex)
             {
                 InicializaServer();
-                pDataSQL = (object[])pDataIN;
-                r = com.EjecutarSQL(pDataSQL, out data_out_sql, out pStError);
+                r = com.EjecutarSQL((object[])pDataIN, out data_out_sql, out pStError);
                 pDataOUT = data_out_sql;
                 return r;
             }
